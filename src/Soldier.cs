@@ -30,7 +30,8 @@ public class Soldier : MonoBehaviour
     private Vector3 pre;
     private Vector3 vec;
 
-    public int ShootType;
+    public enum SHOOTTYPE { SINGLE, AUTO, SPRAY }
+    public SHOOTTYPE ShootType;
     //Bullet
     public Transform BulletSpawn_1;
     public Transform BulletSpawn_2;
@@ -100,7 +101,7 @@ public class Soldier : MonoBehaviour
         HP = HPMax;
         // Fire modes: 0 single shot, 1 automatic, 2 flamethrower; Shoot cycles them in that order
         // and wraps back to 0.
-        ShootType = 0;
+        ShootType = SHOOTTYPE.SINGLE;
         AutoShootNum = AutoShootMaxNum;
         BulletNormalTimer = 0;
         AutoShootTimer = 0;
@@ -313,13 +314,13 @@ public class Soldier : MonoBehaviour
     {
         if(Input.GetKeyDown(KeyCode.Z) || Input.GetKeyDown(KeyCode.B))
         {
-            if(ShootType == 0)
+            if(ShootType == SHOOTTYPE.SINGLE)
             {
-                ShootType = 1;
+                ShootType = SHOOTTYPE.AUTO;
             }
-            else if(ShootType == 1)
+            else if(ShootType == SHOOTTYPE.AUTO)
             {
-                ShootType = 2;
+                ShootType = SHOOTTYPE.SPRAY;
             }
             else
             {
@@ -330,16 +331,16 @@ public class Soldier : MonoBehaviour
                     Destroy(FlameThrowerBackup);
                 }
                 CheckFlameStatus = false;
-                ShootType = 0;
+                ShootType = SHOOTTYPE.SINGLE;
             }
             this.gameObject.transform.Find("FireModSfx").GetComponent<AudioSource>().Play();
         }
-        if (ShootType == 0)
+        if (ShootType == SHOOTTYPE.SINGLE)
         {
             //Bullet
             BulletNormal();
         }
-        else if (ShootType == 1)
+        else if (ShootType == SHOOTTYPE.AUTO)
         {
             //Automatic
             AutoShoot();
@@ -381,7 +382,7 @@ public class Soldier : MonoBehaviour
                 // refilled here.
                 if (AutoShootNum <= 0)
                 {
-                    ShootType = 0;
+                    ShootType = SHOOTTYPE.SINGLE;
                     return;
                 }
                 GameObject Bullet;
@@ -425,7 +426,7 @@ public class Soldier : MonoBehaviour
             // subtracting GasPerFrame.
             if (GasAmount < 0)
             {
-                ShootType = 0;
+                ShootType = SHOOTTYPE.SINGLE;
                 if (FlameThrowerBackup != null)
                 {
                     Destroy(FlameThrowerBackup);
