@@ -52,6 +52,8 @@ namespace UnityEngine
             Now += FrameTime;
             Time.deltaTime = FrameTime;
             Time.time = (float)Now;
+            // A coroutine started during this frame takes its next step on the next frame.
+            var running = Coroutines.ToArray();
             foreach (var script in Scripts())
                 if (!script.Started && script.enabled)
                 {
@@ -62,7 +64,7 @@ namespace UnityEngine
             foreach (var script in Scripts())
                 if (script.Started && script.enabled && script != null && script.gameObject.activeInHierarchy)
                     Call(script, "Update");
-            foreach (var (owner, routine) in Coroutines.ToArray())
+            foreach (var (owner, routine) in running)
                 if (owner == null || !Resume(owner, routine))
                     Coroutines.Remove((owner, routine));
             foreach (var due in Due.Where(d => d.Value <= Now + 1e-6).ToArray())
