@@ -85,7 +85,8 @@ public static class Scenes
         ShootEffect = Engine.Prefab("ShootEffect");
         ShootEffect.AddComponent<ShootEffectScript>().ShootEffect = ShootEffect;
         ShootEffect.AddComponent<Light>();
-        ShootEffect.AddComponent<WFX_LightFlicker>();
+        // Job 18 has the muzzle light flicker every frame: no wait between toggles.
+        ShootEffect.AddComponent<WFX_LightFlicker>().time = 0;
         HitEffect = Timed("HitEffect");
         DustEffect = Timed("DustEffect");
         FireZoneEffect = Timed("FireZoneEffect");

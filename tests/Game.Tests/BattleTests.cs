@@ -395,15 +395,12 @@ public class BattleTests
         Hold(1, KeyCode.Space);
         var flash = Assert.Single(Clones("ShootEffect"));
         var light = flash.GetComponent<Light>();
-        var lit = new bool[5];
         for (int i = 0; i < 5; i++)
         {
             Hold(1, KeyCode.D);
             Assert.Equal(At("BulletSpawn_1"), flash.transform.position);
-            lit[i] = light.enabled;
+            Assert.Equal(i % 2 == 1, light.enabled);
         }
-        Assert.Contains(true, lit);
-        Assert.Contains(false, lit);
         Wait(3);
         Assert.True(flash == null);
 
