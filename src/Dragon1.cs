@@ -273,6 +273,7 @@ public class Dragon1 : MonoBehaviour
         {
             Destroy(BurnEffectBackUp);
         }
+        gameObject.transform.Find("BurnSfx").GetComponent<AudioSource>().Stop();
         transform.Find("BlueSpot").gameObject.SetActive(false);
 
         // The body is removed about 3 s after death.

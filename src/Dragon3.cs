@@ -249,6 +249,7 @@ public class Dragon3 : MonoBehaviour
             this.gameObject.GetComponent<Collider>().enabled = false;
             if(BurnEffectBackUp != null)
                 Destroy(BurnEffectBackUp);
+            this.gameObject.transform.Find("BurnSfx").GetComponent<AudioSource>().Stop();
             this.transform.Find("BlueSpot").gameObject.SetActive(false);
 
             Destroy(this.gameObject, 3);

@@ -220,6 +220,7 @@ public class Monster1 : MonoBehaviour
                 {
                     Destroy(BurnEffectBackUp);
                 }
+                transform.Find("BurnSfx").GetComponent<AudioSource>().Stop();
 
                 // Runs once because of CheckDeadAnimation, so each death lowers the enemy count
                 // and adds one kill exactly once.

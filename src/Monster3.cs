@@ -221,6 +221,7 @@ public class Monster3 : MonoBehaviour
                 {
                     Destroy(BurnEffectBackUp);
                 }
+                transform.Find("BurnSfx").GetComponent<AudioSource>().Stop();
 
                 // Runs once because of CheckDeadAnimation, so each death lowers the enemy count
                 // and adds one kill exactly once.
