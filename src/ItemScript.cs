@@ -58,10 +58,8 @@ public class ItemScript : MonoBehaviour
         //연사 탄창 증가는 탄창이 500발 이상일경우 제외한 타입을 숫자를 생성
         //화염 연료 증가는 연료가 500ℓ 이상일 경우 화염 연료 증가를 제외한 숫자를 생성함
         //올 충전은 게임 진행도가 240초 이상일경우 제외한 타입 숫자를 생성
-        if (RandomItem == 0 && this.Soldier.HP > this.Soldier.HPMax * 80 / 100 || GP.TimeProgress >= 240)
+        if (RandomItem == 0 && this.Soldier.HP > this.Soldier.HPMax * 80 / 100 || RandomItem == 3 && GP.TimeProgress >= 240)
             RandomItem = UnityEngine.Random.Range(1, 5);
-        // && binds tighter than ||, so from 240 s on the health roll is always rerolled to 1 to 4,
-        // regardless of item.
         if (RandomItem == 1 && this.Soldier.AutoShootMaxNum > 500)
             RandomItem = 4;
         if (RandomItem == 2 && this.Soldier.GasMaxAmount > 500)
