@@ -294,7 +294,9 @@ public class BattleTests
         Assert.DoesNotContain(Rewards(90, 600, 600), r => r.StartsWith("체력이") || r.StartsWith("연사 모드") || r.StartsWith("화염방사기"));
 
         Progress.TimeProgress = 250;
-        Assert.DoesNotContain(Rewards(10, 300, 100), r => r.Contains("모든 게이지"));
+        var late = Rewards(10, 300, 100);
+        Assert.Contains(late, r => r.StartsWith("체력이"));
+        Assert.DoesNotContain(late, r => r.Contains("모든 게이지"));
     }
 
     [Fact]
