@@ -174,6 +174,18 @@ public class BattleTests
         Wait(60);
         Assert.Equal(24 - 6 - 5 * 2, HP(monster));
         Assert.Empty(Clones("MonsterBurn"));
+
+        // An enemy that dies while burning stops its burn sound as its burn effect goes.
+        Find("Soldier").GetComponent<Soldier>().FlameThrowerDamage = 100;
+        foreach (var prefab in new[] { Progress.Monster2, Progress.Monster3 })
+        {
+            var enemy = Spawn<Animator>(prefab, 0, 3);
+            Engine.Press(KeyCode.Space);
+            for (int i = 0; i < 60 && State(enemy) != "Dead"; i++)
+                Engine.Step(KeyCode.Space);
+            Assert.Equal("Dead", State(enemy));
+            Assert.False(enemy.transform.Find("BurnSfx").GetComponent<AudioSource>().isPlaying);
+        }
     }
 
     [Fact]
