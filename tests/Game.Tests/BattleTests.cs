@@ -155,7 +155,7 @@ public class BattleTests
     [Fact]
     public void FlameHitsEveryHalfSecondAndLeavesABurnForThreeSeconds()
     {
-        Battle();
+        var soldier = Battle();
         var monster = Spawn<Monster1>(Progress.Monster1, 0, 3);
         Hold(1, KeyCode.Z);
         Hold(1, KeyCode.Z);
@@ -176,7 +176,7 @@ public class BattleTests
         Assert.Empty(Clones("MonsterBurn"));
 
         // An enemy that dies while burning stops its burn sound as its burn effect goes.
-        Find("Soldier").GetComponent<Soldier>().FlameThrowerDamage = 100;
+        soldier.FlameThrowerDamage = 100;
         foreach (var prefab in new[] { Progress.Monster2, Progress.Monster3 })
         {
             var enemy = Spawn<Animator>(prefab, 0, 3);
