@@ -184,8 +184,7 @@ public class UIScript : MonoBehaviour
         }
         else if (Soldier.ShootType == Soldier.SHOOTTYPE.AUTO)//연사 무기 탄약량 표시
         {
-            // The auto branch never re-enables the text, so after the spray branch hides it the
-            // count stays hidden until the single-shot weapon is selected.
+            ShootNumValue.enabled = true;
             ShootNumValue.fontSize = 20;
             if (Soldier.AutoShootNum <= 0)
                 ShootNumValue.text =
