@@ -75,7 +75,7 @@ public static class Scenes
 
     static void MakePrefabs()
     {
-        Silence = new AudioClip();
+        Silence = new AudioClip { length = 1 };
         InvisibleWall = new Material();
         Bullet = Projectile("Bullet", 0.3f);
         AutoBullet = Projectile("AutoBullet", 0.3f);
@@ -193,7 +193,7 @@ public static class Scenes
         var script = soldier.AddComponent<Soldier>();
         soldier.AddComponent<Animator>();
         Body(soldier, false);
-        soldier.AddComponent<AudioSource>();
+        soldier.AddComponent<AudioSource>().clip = Silence;
         Sphere(Child(soldier, "SoldierCollider"), 1);
         Child(soldier, "BulletSpawn_1", 0, 1, 1.5f);
         Child(soldier, "BulletSpawn_2", 0.3f, 1, 1.5f);

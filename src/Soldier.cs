@@ -520,7 +520,7 @@ public class Soldier : MonoBehaviour
             {
                 Destroy(FlameThrowerBackup);
             }
-            gameObject.GetComponent<AudioSource>().Play();
+            AudioSource.PlayClipAtPoint(gameObject.GetComponent<AudioSource>().clip, gameObject.transform.position);
             gameObject.SetActive(false);
         }
     }

@@ -97,10 +97,22 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
+
+        // A source of its own, which goes when the clip ends.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var oneShot = new GameObject("One shot audio");
+            oneShot.transform.position = position;
+            var source = oneShot.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Destroy(oneShot, clip.length);
+        }
     }
 
     public class AudioClip : Object
     {
+        public float length { get; set; }
     }
 
     public class Light : Behaviour
