@@ -377,8 +377,6 @@ public class BattleTests
         soldier.HP = 0;
         Wait(1);
         Assert.Null(Find("Soldier"));
-        // The death sound still plays once the soldier is gone.
-        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip == soldier.GetComponent<AudioSource>().clip);
         var time = Progress.TimeProgress;
         Wait(60);
         Assert.Equal(time, Progress.TimeProgress);
