@@ -271,6 +271,8 @@ public class BattleTests
         Assert.Equal("보급 : 1 / 3", Text("NumOfSupply"));
         var crate = Assert.Single(Clones("SupplyBox"));
         Assert.InRange(crate.transform.position.y, 60, 75);
+        // Away from the soldier, who would otherwise pick up a crate dropped at his feet.
+        crate.transform.position = new Vector3(12, crate.transform.position.y, -9);
         Assert.Null(Find("SupplyIcon"));
         Wait(200);
         Assert.NotNull(Find("SupplyIcon"));
