@@ -360,7 +360,7 @@ public class Soldier : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.X) || Input.GetKeyDown(KeyCode.Space))
             {
-                GameObject Bullet = (GameObject)Instantiate(BulletNormalPrefab, BulletSpawn_1.position, BulletSpawn_1.rotation);
+                GameObject Bullet = Instantiate(BulletNormalPrefab, BulletSpawn_1.position, BulletSpawn_1.rotation);
                 Bullet.GetComponent<Rigidbody>().velocity = Bullet.transform.forward * BulletSpeed;
                 Instantiate(ShootEffect, BulletSpawn_1.position, BulletSpawn_1.rotation);
                 animator.Play("Shoot");
@@ -390,19 +390,19 @@ public class Soldier : MonoBehaviour
                 // spawn point 1; spread only applies during sustained fire.
                 if (Random == 1 || AutoShootTimer > 0.25f)
                 {
-                    Bullet = (GameObject)Instantiate(AutoBulletPrefab, BulletSpawn_1.position, BulletSpawn_1.rotation);
+                    Bullet = Instantiate(AutoBulletPrefab, BulletSpawn_1.position, BulletSpawn_1.rotation);
                 }
                 else if (Random == 2)
                 {
-                    Bullet = (GameObject)Instantiate(AutoBulletPrefab, BulletSpawn_2.position, BulletSpawn_2.rotation);
+                    Bullet = Instantiate(AutoBulletPrefab, BulletSpawn_2.position, BulletSpawn_2.rotation);
                 }
                 else if (Random == 3)
                 {
-                    Bullet = (GameObject)Instantiate(AutoBulletPrefab, BulletSpawn_3.position, BulletSpawn_3.rotation);
+                    Bullet = Instantiate(AutoBulletPrefab, BulletSpawn_3.position, BulletSpawn_3.rotation);
                 }
                 else
                 {
-                    Bullet = (GameObject)Instantiate(AutoBulletPrefab, BulletSpawn_4.position, BulletSpawn_4.rotation);
+                    Bullet = Instantiate(AutoBulletPrefab, BulletSpawn_4.position, BulletSpawn_4.rotation);
                 }
 
                 Bullet.GetComponent<Rigidbody>().velocity = Bullet.transform.forward * BulletSpeed;
@@ -440,7 +440,7 @@ public class Soldier : MonoBehaviour
                 // muzzle each frame.
                 if (!CheckFlameStatus)
                 {
-                    FlameThrowerBackup = (GameObject)Instantiate(FlameThrowerPrefab, BulletSpawn_1.position, BulletSpawn_1.rotation);
+                    FlameThrowerBackup = Instantiate(FlameThrowerPrefab, BulletSpawn_1.position, BulletSpawn_1.rotation);
                     CheckFlameStatus = true;
                 }
                 // Ground fire effects are spawned at most once every 0.3 s while firing.
@@ -473,7 +473,7 @@ public class Soldier : MonoBehaviour
         // back to 10.
         if (RageModTimer > 0 && CheckRageModAttackPercent)
         {
-            RageModEffectBackUp = (GameObject)Instantiate(RageModEffect, this.gameObject.transform.Find("EffectZone").position, this.gameObject.transform.Find("EffectZone").rotation);
+            RageModEffectBackUp = Instantiate(RageModEffect, this.gameObject.transform.Find("EffectZone").position, this.gameObject.transform.Find("EffectZone").rotation);
             MoveSpeed *= RageModMovePercent / 100;
             BulletNormalDamage *= RageModAttackPercent / 100;
             AutoShootDamage *= RageModAttackPercent / 100;
