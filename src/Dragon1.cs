@@ -149,8 +149,8 @@ public class Dragon1 : MonoBehaviour
             MoveSpeed *= 1.5f;
         }
 
-        Quaternion DistancePlayer = Quaternion.LookRotation(Player.transform.position - Dragon.transform.position);
-        Dragon.transform.rotation = Quaternion.Slerp(Dragon.transform.rotation, DistancePlayer, Time.deltaTime * RotateSpeed);
+        Quaternion Rotation = Quaternion.LookRotation(Player.transform.position - Dragon.transform.position);
+        Dragon.transform.rotation = Quaternion.Slerp(Dragon.transform.rotation, Rotation, Time.deltaTime * RotateSpeed);
         // The dragon keeps turning toward the player while attacking but moves forward only
         // outside the Attack state.
         if (!Animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"))

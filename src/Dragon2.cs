@@ -175,9 +175,9 @@ public class Dragon2 : MonoBehaviour
             // pass through that state.
             if (AttackAnimationDelay < 0 && AttackOnce)
             {
-                var S = Instantiate(FireBall, FireBallSpawn.position, FireBallSpawn.rotation);
-                S.GetComponent<Rigidbody>().velocity = S.transform.forward * FireBallSpeed;
-                Destroy(S, 4f);
+                var FireBall_ = Instantiate(FireBall, FireBallSpawn.position, FireBallSpawn.rotation);
+                FireBall_.GetComponent<Rigidbody>().velocity = FireBall_.transform.forward * FireBallSpeed;
+                Destroy(FireBall_, 4f);
                 AttackOnce = false;
             }
         }
